@@ -136,6 +136,19 @@ namespace UnityEngine
         }
         public bool CompareTag(string t) { return tag == t; }
 
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> found = new List<GameObject>();
+            foreach (GameObject root in Engine.roots.ToArray()) root.Find(tag, found);
+            return found.ToArray();
+        }
+        void Find(string t, List<GameObject> found)
+        {
+            if (!activeH) return;
+            if (tag == t) found.Add(this);
+            foreach (Transform child in transform.children) child.gameObject.Find(t, found);
+        }
+
         // Wakes or puts to sleep this object and its children when their state in the hierarchy changes.
         internal void Refresh()
         {
