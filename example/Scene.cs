@@ -73,7 +73,7 @@ public class Scene
         game.initialMoveSpeed = 8f;
         game.initialRageCooldown = 5f;
         game.maxLevel = 6;
-        game.levelTargetProgresses = new[] { 1, 2, 3, 4, 5, 6 };
+        game.levelTargetProgresses = new[] { 3, 5, 8, 12, 16, 20 };
         game.colorList = Colors(5, 1f);
         game.ColorListShadow = Colors(5, 0.6f);
         game.skinColorList = Colors(16, 1f);

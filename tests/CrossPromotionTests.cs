@@ -50,9 +50,7 @@ public class CrossPromotionTests : IDisposable
 
     static Game Results(string url, string key)
     {
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("IsFirstPlay", 1);
-        Game game = new Game(freshSaves: false, crossPromotionUrl: url, key: key);
+        Game game = Game.From(new[] { ("IsFirstPlay", 1) }, url, key);
         game.host.Wait(1f);
         return game;
     }
@@ -63,7 +61,7 @@ public class CrossPromotionTests : IDisposable
         Game game = Results(url, "demo-key");
         RectTransform button = game.scene.buttons.Find(b => b.name == "crossPromotion").GetComponent<RectTransform>();
         Assert.True(game.scene.crossPromotion.IsAdLoaded());
-        Assert.Equal(110f, button.anchoredPosition.x);
+        Assert.True(110f == button.anchoredPosition.x, button.anchoredPosition.x + game.log.ToString().Replace("====>", ""));
         Assert.Same(game.scene.crossPromotion.GetAdTexture(), button.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>().sprite.texture);
         Assert.Equal(64, game.scene.crossPromotion.GetAdTexture().width);
         Assert.Contains("request bundle_id=" + Application.identifier, Received());

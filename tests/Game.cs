@@ -26,6 +26,15 @@ public class Game
         Engine.Step();
     }
 
+    // Starts on the saves that earlier sessions left.
+    public static Game From((string key, int value)[] saves, string crossPromotionUrl = "http://127.0.0.1:9/", string key = "demo-key")
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+        PlayerPrefs.DeleteAll();
+        foreach ((string key, int value) save in saves) PlayerPrefs.SetInt(save.key, save.value);
+        return new Game(false, crossPromotionUrl, key);
+    }
+
     public GameManager manager { get { return scene.game; } }
     public Ninja player { get { return scene.player; } }
     public PlayerController playerController { get { return scene.playerController; } }

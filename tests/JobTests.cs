@@ -119,13 +119,19 @@ public class JobTests
     {
         Game game = new Game();
         game.Play();
-        for (int i = 0; i < 14; i++) game.Collect();
+        for (int i = 0; i < 20; i++) game.Collect();
+        Assert.Equal(1, game.player.level);
+        Ninja target = game.Target(game.player);
+        Assert.True(target.level >= 3);
+        game.host.Click("shoot");
         game.host.Wait(1.5f);
         Assert.Equal(2, game.player.level);
         Assert.Equal("Level  2", game.playerController.levelText.text);
         Assert.Equal(2, game.player.slotCount);
-        Assert.Equal(2, game.player.ownedAxes.Count);
+        Assert.Single(game.player.ownedAxes);
+        Assert.True(game.playerController.axeSlotsParent.GetChild(0).GetChild(0).gameObject.activeSelf);
         Assert.True(game.playerController.axeSlotsParent.GetChild(1).gameObject.activeSelf);
+        Assert.False(game.playerController.axeSlotsParent.GetChild(1).GetChild(0).gameObject.activeSelf);
         Assert.False(game.playerController.axeSlotsParent.GetChild(2).gameObject.activeSelf);
     }
 
@@ -237,9 +243,7 @@ public class JobTests
     // Kills the two highest level fighters, so that the game ends with 400 points or more, with every skin unlocked.
     static Game BigGameOver()
     {
-        PlayerPrefs.DeleteAll();
-        foreach (string skin in new[] { "Hunter", "Duel", "Star", "Survivor", "Gatherer", "Collector", "Champion" }) PlayerPrefs.SetInt("SkinStatus" + skin + "Skin", 1);
-        Game game = new Game(freshSaves: false);
+        Game game = Game.From(new[] { "Hunter", "Duel", "Star", "Survivor", "Gatherer", "Collector", "Champion" }.Select(skin => ("SkinStatus" + skin + "Skin", 1)).ToArray());
         game.Play();
         for (int i = 0; i < 2; i++)
         {
@@ -280,12 +284,7 @@ public class JobTests
     [Fact]
     public void SkinsEquipAnUnlockedSkinForTheNextGameAndShowALockedOnesProgress()
     {
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("IsFirstPlay", 1);
-        PlayerPrefs.SetInt("TutorialSeen", 1);
-        PlayerPrefs.SetInt("SkinStatusHunterSkin", 1);
-        PlayerPrefs.SetInt("CollectPieceCount", 4);
-        Game game = new Game(freshSaves: false);
+        Game game = Game.From(new[] { ("IsFirstPlay", 1), ("TutorialSeen", 1), ("SkinStatusHunterSkin", 1), ("CollectPieceCount", 4) });
         game.Run("click skins");
         Assert.True(game.Shown(game.manager.skinsScene));
         SkinController collector = game.manager.skinsList[6];
@@ -361,9 +360,7 @@ public class JobTests
     [Fact]
     public void HelpShowsTheTutorialAndClosingItReturnsToTheResults()
     {
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("IsFirstPlay", 1);
-        Game game = new Game(freshSaves: false);
+        Game game = Game.From(new[] { ("IsFirstPlay", 1) });
         game.Run("click help");
         Assert.True(game.Shown(game.manager.tutorialScene));
         Assert.False(game.Shown(game.manager.deadScene));
@@ -378,9 +375,7 @@ public class JobTests
     public void TheLeaderboardButtonShowsTheBoards()
     {
         SocialPlatformsManager.instance.SendHighscore(120);
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("IsFirstPlay", 1);
-        Game game = new Game(freshSaves: false);
+        Game game = Game.From(new[] { ("IsFirstPlay", 1) });
         game.Run("click leaderboard");
         Assert.Contains("Leaderboards:", game.log.ToString());
         Assert.Contains("Highscore: ", game.log.ToString());
