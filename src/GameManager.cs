@@ -441,6 +441,11 @@ public class GameManager : MonoBehaviour
 			screenShotButtonOpened = true;
 			StartCoroutine(takeScreenshotButtonMover(true));
 		}
+
+		if (isFlashing) 
+		{
+			ScreenshotFlash();
+		}
     } 
 		
 	void SpawnNinjas()
@@ -566,7 +571,7 @@ public class GameManager : MonoBehaviour
 				if (playerDieTime > 20f && playerScore > 200 && PlayerPrefs.GetInt("RatePopUpShowed") == 0) 
 				{
 					ratePopUpShowed = true;
-					ratePopUp.SetActive(false);
+					ratePopUp.SetActive(true);
 
 					inGameScene.SetActive(false);
 					inGameSceneObjects.SetActive(false);

@@ -68,6 +68,7 @@ public class Game
         Ninja killer = fighters.First(f => !f.isDead && f.ownedAxes.Count > 0 && !f.isRaging && !f.isDashing);
         killer.transform.position = player.transform.position + new Vector3(3.5f, 0f, 0f);
         killer.direction = new Vector2(-1f, 0f);
+        killer.body.rotation = Quaternion.identity;
         killer.throwAxe();
         host.Wait(0.5f);
         Assert.True(player.isDead);
