@@ -329,7 +329,7 @@ public class Scene
         skin.lockedPanel = Obj("locked", skin.transform, true);
         skin.progressObject = Obj("progress", skin.lockedPanel.transform, true);
         skin.progressText = Txt("progressText", skin.progressObject.transform);
-        skin.equipButton = Btn("equip" + n, skin.transform, skin.equipSkin).gameObject;
+        skin.equipButton = Btn("equip" + (n + 1), skin.transform, skin.equipSkin).gameObject;
         skin.equippedPanel = Obj("equipped", skin.transform, true);
         Txt("equippedText", skin.equippedPanel.transform, "equipped");
         condition(skin);

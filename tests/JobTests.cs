@@ -290,8 +290,8 @@ public class JobTests
         SkinController collector = game.manager.skinsList[6];
         Assert.Equal("4 / 20", collector.progressText.text);
         Assert.True(collector.lockedPanel.activeSelf);
-        Assert.False(game.host.Click("equip6"));
-        Assert.True(game.host.Click("equip1"));
+        Assert.False(game.host.Click("equip7"));
+        Assert.True(game.host.Click("equip2"));
         Assert.Equal(1, PlayerPrefs.GetInt("EquippedSkinId"));
         Assert.True(game.manager.skinsList[1].equippedPanel.activeSelf);
         Assert.True(game.manager.skinsList[0].equipButton.activeSelf);
