@@ -63,7 +63,6 @@ namespace UnityEngine
         internal bool activeH;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types) : this(name, Array.IndexOf(types, typeof(RectTransform)) >= 0)
         {
             foreach (Type t in types)
@@ -122,17 +121,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (Component c in components) if (c is T) found.Add((T)(object)c);
             return found.ToArray();
-        }
-        public T GetComponentInChildren<T>()
-        {
-            T c = GetComponent<T>();
-            if (c != null) return c;
-            foreach (Transform child in transform.children)
-            {
-                c = child.gameObject.GetComponentInChildren<T>();
-                if (c != null) return c;
-            }
-            return default(T);
         }
         public bool CompareTag(string t) { return tag == t; }
 
@@ -336,7 +324,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime = 1f / 60f;
-        public static float time;
     }
 
     public class YieldInstruction { }
@@ -374,7 +361,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal System.Threading.Tasks.Task task;
-        public bool isDone { get { return task == null || task.IsCompleted; } }
     }
 
     // The engine's frame, run by the host: one Step is one frame of Time.deltaTime seconds.
@@ -387,13 +373,10 @@ namespace UnityEngine
         static double now;
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
-        public static int frameCount { get { return frame; } }
-
         public static void Step()
         {
             frame++;
             now += Time.deltaTime;
-            Time.time = (float)now;
             Physics2D.Simulate();
             behaviours.RemoveAll(b => b.destroyed);
             MonoBehaviour[] snapshot = behaviours.ToArray();
@@ -404,12 +387,6 @@ namespace UnityEngine
             Resume(false);
             DG.Tweening.DOTween.Step();
             Resume(true);
-        }
-
-        // Runs frames for that much game time.
-        public static void Run(float seconds)
-        {
-            for (int i = 0, n = (int)Math.Round(seconds / Time.deltaTime); i < n; i++) Step();
         }
 
         // Destroys every object, so that a scene can be built again.

@@ -21,7 +21,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly HttpRequestMessage message;
@@ -80,7 +80,5 @@ namespace UnityEngine.Networking
                 error = e.GetBaseException().Message;
             }
         }
-
-        public void Dispose() { message.Dispose(); }
     }
 }
