@@ -33,8 +33,8 @@ public class Host
 
     static float Number(string[] words, int i)
     {
-        string text = words.Length > i ? words[i].Split(' ')[0] : "0";
-        return float.Parse(text, CultureInfo.InvariantCulture);
+        float value;
+        return words.Length > i && float.TryParse(words[i].Split(' ')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
     }
 
     public void Wait(float seconds)
@@ -99,7 +99,8 @@ public class Host
         if (text != null && text.text != "") sb.AppendLine("  " + t.name + ": " + text.text.Replace("\n", " / "));
         if (field != null) sb.AppendLine("  " + t.name + " (input): [" + field.text + "]");
         if (image != null && scene.bars.Contains(image)) sb.AppendLine("  " + t.name + ": " + Percent(image.fillAmount));
-        if (image != null && button == null && image.sprite != null) sb.AppendLine("  " + t.name + ": picture");
+        RawImage raw = t.GetComponent<RawImage>();
+        if (image != null && button == null && image.sprite != null || raw != null && raw.texture != null) sb.AppendLine("  " + t.name + ": picture");
         if (button != null && button.enabled)
         {
             float x = ((RectTransform)t).anchoredPosition.x;

@@ -129,7 +129,9 @@ public class Scene
         Btn("help", dead, () => game.getTutorialScene(false));
         game.socialLeaderboardButton = Btn("leaderboard", dead, game.getLeaderboard).gameObject;
         game.rateButton = Btn("rate", dead, game.rateGame).gameObject;
+        game.rateButton.SetActive(false);
         game.shareGameButton = Btn("share", dead, game.shareGame).gameObject;
+        game.shareGameButton.SetActive(false);
         game.facebookLikeButton = Btn("facebook", dead, game.likeFacebook).gameObject;
         game.twitterLikeButton = Btn("twitter", dead, game.followTwitter).gameObject;
         game.youtubeButton = Btn("youtube", dead, game.SubscribeToYoutube).gameObject;
@@ -178,6 +180,7 @@ public class Scene
         game.screenshotTempImage = Obj("thumbnailImage", game.tempScreenshotParent, true).AddComponent<RawImage>();
         game.screenshotFlash = Obj("flash", inGame, true);
         game.screenshotFlashImage = game.screenshotFlash.AddComponent<Image>();
+        game.screenshotFlashImage.sprite = blank;
         game.screenshotFlash.SetActive(false);
 
         Transform tutorial = Panel("tutorialScene", ref game.tutorialScene, false);
