@@ -2,6 +2,7 @@
 // and set as the scene holds them, with blank placeholder art. The example host and the tests both use it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using BravomexAssets.Sources;
 using CnControls;
@@ -352,9 +353,7 @@ public class Scene
 
     static List<Vector3> Turns(int count)
     {
-        List<Vector3> turns = new List<Vector3>();
-        for (int i = 0; i < count; i++) turns.Add(new Vector3(0f, 0f, 90f));
-        return turns;
+        return Enumerable.Repeat(new Vector3(0f, 0f, 90f), count).ToList();
     }
 
     static List<Color> Colors(int count, float light)

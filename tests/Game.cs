@@ -62,6 +62,17 @@ public class Game
         return target;
     }
 
+    // Kills the highest level fighters until the player has that many points.
+    public void ScoreAtLeast(int points)
+    {
+        while (manager.playerScore < points)
+        {
+            Target(player);
+            Assert.True(host.Click("shoot"));
+            host.Wait(0.5f);
+        }
+    }
+
     // A fighter throws its axe at the player from close by.
     public void KillPlayer()
     {

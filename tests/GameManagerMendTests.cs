@@ -11,12 +11,7 @@ public class GameManagerMendTests
         Game game = Game.From(new[] { ("SessionCount", 2), ("TutorialSeen", 1) });
         Assert.Equal(3, PlayerPrefs.GetInt("SessionCount"));
         game.Play();
-        while (game.manager.playerScore <= 200)
-        {
-            game.Target(game.player);
-            game.host.Click("shoot");
-            game.host.Wait(0.5f);
-        }
+        game.ScoreAtLeast(201);
         game.player.transform.position = new Vector3(200f, 200f, 1f);
         game.host.Wait(21f);
         game.player.transform.position = new Vector3(0f, 0f, 1f);

@@ -245,14 +245,8 @@ public class JobTests
     {
         Game game = Game.From(new[] { "Hunter", "Duel", "Star", "Survivor", "Gatherer", "Collector", "Champion" }.Select(skin => ("SkinStatus" + skin + "Skin", 1)).ToArray());
         game.Play();
-        for (int i = 0; i < 2; i++)
-        {
-            game.Target(game.player);
-            game.host.Click("shoot");
-            game.host.Wait(0.5f);
-        }
+        game.ScoreAtLeast(400);
         game.host.Wait(5.5f);
-        Assert.True(game.manager.playerScore >= 400);
         game.KillPlayer();
         game.host.Wait(2.5f);
         return game;
