@@ -109,6 +109,8 @@ public class Host
         for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), sb, clickable);
     }
 
+    static string Signed(float f) { return (f >= 0 ? "+" : "") + f.ToString("0.0", CultureInfo.InvariantCulture); }
+
     static string Percent(float f) { return (int)Math.Round(f * 100) + "%"; }
 
     public string Look()
@@ -141,7 +143,7 @@ public class Host
                     what = axe.isIdle ? "Axe on the ground" : "Axe flying";
                 }
                 else what = "Piece";
-                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0} at ({1:+0.0;-0.0}, {2:+0.0;-0.0})", what, d.x, d.y));
+                sb.AppendLine("  " + what + " at (" + Signed(d.x) + ", " + Signed(d.y) + ")");
             }
         return sb.ToString();
     }
