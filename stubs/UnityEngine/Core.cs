@@ -48,10 +48,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            GameObject clone = Cloner.Clone(source);
-            if (original is GameObject) return clone as T;
-            return clone.GetComponent(original.GetType()) as T;
+            return Cloner.Clone((GameObject)(Object)original) as T;
         }
     }
 
