@@ -65,4 +65,64 @@ public class RuleTests
         Assert.Equal(Color.black, shot.GetPixel(0, Screen.height - 1));
         Assert.Equal(Color.black, shot.GetPixel(Screen.width - capture.logo.width - 1, 0));
     }
+
+    [Fact]
+    public void ARagingFighterDeflectsAxesAndAnIdleAxeNeedsAFreeSlot()
+    {
+        Game game = new Game();
+        Ninja[] armed = game.fighters.Where(f => f.slotCount == 1 && f.ownedAxes.Count == 1 && !f.isRaging).Take(3).ToArray();
+        Ninja thrower = armed[0], raging = armed[1], picker = armed[2];
+        raging.rage();
+        raging.transform.position = new Vector3(0f, 0f, 1f);
+        thrower.transform.position = new Vector3(3.5f, 0f, 1f);
+        thrower.direction = new Vector2(-1f, 0f);
+        thrower.body.rotation = Quaternion.identity;
+        Axe axe = thrower.ownedAxes[0];
+        thrower.throwAxe();
+        game.host.Wait(0.2f);
+        Assert.False(raging.isDead);
+        Assert.True(axe.GetComponent<Rigidbody2D>().velocity.x > 0f);
+        game.host.Wait(0.4f);
+        Assert.True(axe.isIdle);
+        Assert.False(thrower.isDead);
+
+        picker.transform.position = axe.transform.position;
+        game.host.Wait(1f / 60f);
+        Assert.True(axe.isIdle);
+        Assert.DoesNotContain(axe, picker.ownedAxes);
+        picker.throwAxe();
+        picker.transform.position = new Vector3(60f, 60f, 1f);
+        game.host.Wait(1f / 60f);
+        picker.transform.position = axe.transform.position;
+        game.host.Wait(1f / 60f);
+        Assert.False(axe.isIdle);
+        Assert.Contains(axe, picker.ownedAxes);
+    }
+
+    [Fact]
+    public void AFighterNearAWallTurnsBackToTheMiddle()
+    {
+        Game game = new Game();
+        Brain brain = game.fighters[0].GetComponent<Brain>();
+        brain.transform.position = new Vector3(game.manager.max_x_position - 5f, 0f, 1f);
+        game.host.Wait(0.5f);
+        Assert.True(brain.transform.position.x < game.manager.max_x_position - 5f);
+        brain.transform.position = new Vector3(0f, game.manager.min_y_position + 5f, 1f);
+        game.host.Wait(1f / 60f);
+        Assert.True(brain.isOnEdge);
+        Assert.Equal(new Vector2(0f, 1f), brain.direction);
+    }
+
+    [Fact]
+    public void WithoutTheCrossPromotionServiceTheFailureIsLoggedAndTheGamePlays()
+    {
+        Game game = new Game();
+        game.host.Wait(0.1f);
+        Assert.Contains("CrossPromotion request failed", game.log.ToString());
+        Assert.False(game.scene.crossPromotion.IsAdLoaded());
+        game.scene.crossPromotion.ShowStorePage();
+        Assert.DoesNotContain("OpenURL", game.log.ToString());
+        game.Play();
+        Assert.True(game.Shown(game.manager.inGameScene));
+    }
 }
