@@ -119,8 +119,6 @@ namespace UnityEngine
             foreach (Component c in components) if (c is T) found.Add((T)(object)c);
             return found.ToArray();
         }
-        public bool CompareTag(string t) { return tag == t; }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> found = new List<GameObject>();
@@ -170,7 +168,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
         public virtual Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public bool CompareTag(string t) { return owner.tag == t; }
     }
