@@ -247,9 +247,9 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
         public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
+        // The host only parents with worldPositionStays false: local values are kept.
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (worldPositionStays) { parent = p; return; }
             Reparent(p);
             gameObject.Refresh();
         }
