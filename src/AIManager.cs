@@ -73,6 +73,11 @@ public class AIManager : MonoBehaviour
             nearestDistance = (locations[0].x - xlocation) * (locations[0].x - xlocation) + (locations[0].y - ylocation) * (locations[0].y - ylocation);
         }
 
+        if (!nearestNinja.gameObject.activeSelf)
+        {
+            nearestDistance = float.MaxValue;
+        }
+
         for (int i = 1; i < ninjas.Count; i++)
         {
             if (ninjas[i].name != myName)

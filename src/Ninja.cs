@@ -37,6 +37,8 @@ public class Ninja : MonoBehaviour {
     public float aiRagePoint; //Ragepoint of the AI ninja
     private float dist; //Distance between the closest ninja to target from the ninja
     private float levelProgress; //Levelprogress of the ninja
+    private bool isLevelingUp; //Flag to hold the player's level ups while the level up progress tween is running
+    private float levelUpExtraProgress; //The level progress the player gains while leveling up, carried to the next level
     public bool playerTargetter; //Flag to make player targetter for AI ninja
     public bool isThrowing; //Flag to control ninja throw status
     public bool isDashing; //Flag to contol ninja dash status
@@ -575,6 +577,8 @@ public class Ninja : MonoBehaviour {
         isRaging = false;
         isThrowing = false;
         isBigAI = false;
+        isLevelingUp = false;
+        levelUpExtraProgress = 0f;
         rgbd.velocity = Vector2.zero;
         dashCooldownTimer = initialDashCooldown;
         movementSpeed = GameManager.Instance.initialMoveSpeed;
@@ -590,6 +594,8 @@ public class Ninja : MonoBehaviour {
         isGlowing = false;
         glowSprite.gameObject.SetActive(false);
         ownedAxes.Clear();
+        tempLineUpList.Clear();
+        tempLineupRotationList.Clear();
         if (axesParent.childCount != 0) {
             for (int i = 0; i < axesParent.childCount; i++) {
                 PoolManager.Instance.returnObjectToPool("Axe", axesParent.GetChild(i).gameObject);
@@ -876,7 +882,10 @@ public class Ninja : MonoBehaviour {
                     fullYourAxeSlots();
                 }
             } else {
-                if ((levelProgress + enemyLevel) >= targetLevelProgress){
+                if (isLevelingUp) {
+                    levelUpExtraProgress += enemyLevel;
+                }
+                else if ((levelProgress + enemyLevel) >= targetLevelProgress){
                     playerLevelUp(levelProgress + enemyLevel);
                     if (!isFirstGain) {
                         tempGlowColor = Color.white;
@@ -1054,6 +1063,9 @@ public class Ninja : MonoBehaviour {
         }
         levelProgress = 0f;
         level += 1;
+        isLevelingUp = false;
+        extraProgress += levelUpExtraProgress;
+        levelUpExtraProgress = 0f;
         if (level < GameManager.Instance.maxLevel) {
             pController.levelText.text = "Level  " + level;
             targetLevelProgress = GameManager.Instance.levelTargetProgresses[level - 1];
@@ -1092,6 +1104,7 @@ public class Ninja : MonoBehaviour {
     This is the levelup function for the player, which triggers the player level up events
     */
     private void playerLevelUp(float totalLevelProgress) {
+        isLevelingUp = true;
         transform.DOScale(transform.localScale.x * 1.065f, 1.25f).SetEase(Ease.OutBounce);
         movementSpeed *= 0.95f;
         pController.gameCamera.orthographicSize = pController.gameCamera.orthographicSize * 1.055f;

@@ -72,6 +72,19 @@ public class CrossPromotionTests : IDisposable
         Assert.True(Until(() => Received().Contains("click bundle_id=" + Application.identifier)));
         string requestId = Received().Split("req_id=")[1].Split('\n')[0].Trim();
         Assert.Contains("click bundle_id=" + Application.identifier + " session_id=1 req_id=" + requestId, Received());
+
+        // An icon that starts while no handler is there opens the store of the handler that comes after it.
+        game = Game.From(new[] { ("TutorialSeen", 1) }, url, "demo-key");
+        CrossPromotionHandler.Instance = null;
+        game.Play();
+        game.KillPlayer();
+        game.host.Wait(2.5f);
+        Assert.True(game.Shown(game.manager.deadScene));
+        CrossPromotionHandler.Instance = game.scene.crossPromotion;
+        Assert.True(game.scene.crossPromotion.IsAdLoaded());
+        Assert.True(game.host.Click("crossPromotion"));
+        Assert.DoesNotContain("Exception", game.log.ToString());
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.placeholder", game.log.ToString());
     }
 
     [Fact]

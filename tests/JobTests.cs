@@ -133,6 +133,20 @@ public class JobTests
         Assert.True(game.playerController.axeSlotsParent.GetChild(1).gameObject.activeSelf);
         Assert.False(game.playerController.axeSlotsParent.GetChild(1).GetChild(0).gameObject.activeSelf);
         Assert.False(game.playerController.axeSlotsParent.GetChild(2).gameObject.activeSelf);
+
+        // A second kill while the level bar still fills levels up once and carries its progress to the next level.
+        game = new Game();
+        game.Play();
+        game.Target(game.player);
+        game.host.Click("shoot");
+        game.host.Wait(0.65f);
+        game.Target(game.player, highest: false);
+        game.host.Click("shoot");
+        game.host.Wait(3f);
+        Assert.Equal(2, game.player.level);
+        Assert.Equal(2, game.player.slotCount);
+        Assert.Equal("Level  2", game.playerController.levelText.text);
+        Assert.True(game.playerController.levelProgressBar.fillAmount > 0.19f);
     }
 
     [Fact]
@@ -190,6 +204,21 @@ public class JobTests
         Assert.True(pickedUp);
         Assert.True(deaths > 0);
         Assert.True(Enumerable.Range(0, fighters.Length).Count(k => Vector3.Distance(fighters[k].transform.position, start[k]) > 2f) > 20);
+
+        // A fighter that has left the game is never the nearest rival, even where it was last seen.
+        Ninja lost = fighters[0], rival = fighters[1], seeker = fighters[2];
+        lost.ConnectionLost();
+        lost.transform.position = new Vector3(301f, 300f, 1f);
+        rival.transform.position = new Vector3(305f, 300f, 1f);
+        seeker.transform.position = new Vector3(300f, 300f, 1f);
+        foreach (Ninja f in new[] { lost, rival, seeker }) AIManager.Instance.updatePosition(f.transform);
+        Assert.Same(rival.transform, AIManager.Instance.requestClosestNinja(seeker.gameObject));
+
+        // A fighter that died holding several axes and comes back with its first axe (not as a big one with
+        // a full set) holds it where a single axe goes.
+        Ninja comeback = fighters.Where(f => !f.isDead && f.gameObject.activeSelf && f.ownedAxes.Count > 1)
+            .First(f => { f.die("Tester"); game.host.Wait(0.5f); return f.ownedAxes.Count == 1; });
+        Assert.Equal(comeback.oneAxedLineUp[0], (Vector2)comeback.ownedAxes[0].transform.localPosition);
     }
 
     [Fact]

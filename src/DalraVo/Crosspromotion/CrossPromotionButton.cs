@@ -65,7 +65,7 @@ namespace DalraVo.Crosspromotion
 
         private void Start()
         {
-            button.onClick.AddListener(CrossPromotionHandler.Instance.ShowStorePage);
+            button.onClick.AddListener(() => CrossPromotionHandler.Instance.ShowStorePage());
         }
 
         private void CrossPromotionHandler_OnCrossPromotionSuccess(Texture2D resultTexture)
