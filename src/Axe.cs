@@ -152,6 +152,7 @@ public class Axe : MonoBehaviour
         // Carried axes do not trigger. throwAxe turns the collider back on.
         thisCollider.enabled = false;
 
+        idleTimer = 0;
         isIdle = false;
         isRageAxe = false;
     }

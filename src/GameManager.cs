@@ -1130,6 +1130,10 @@ public class GameManager : MonoBehaviour
 		{
 			while (takeScreenshotButton.anchoredPosition.x > 2) 
 			{
+				if (screenshotTaken || player.isDead) 
+				{
+					yield break;
+				}
 				tempPos.x -= 7.5f;
 				takeScreenshotButton.anchoredPosition = tempPos;
 				yield return new WaitForSeconds(Time.deltaTime * 0.2f);

@@ -303,11 +303,9 @@ public class PlayerController : MonoBehaviour
         getInfoText("愤怒终止!");
     }
 
-    private Color tempColor;
-
     IEnumerator textFader(TextMesh text, float time, bool isFadeOut)
     {
-        tempColor = text.color;
+        Color tempColor = text.color;
         if (isFadeOut)
         {
             while (text.color.a > 0.0f)

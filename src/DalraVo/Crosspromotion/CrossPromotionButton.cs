@@ -77,6 +77,11 @@ namespace DalraVo.Crosspromotion
                     Destroy(appIcon.sprite.texture);
                 }
 
+                if (appIcon.sprite != null)
+                {
+                    Destroy(appIcon.sprite);
+                }
+
                 appIcon.sprite = Sprite.Create(resultTexture, new Rect(0f, 0f, resultTexture.width, resultTexture.height), Vector2.zero);
 
                 StartCoroutine(MoveOverSeconds(endPosition, 0.5f));
