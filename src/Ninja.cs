@@ -1063,7 +1063,7 @@ public class Ninja : MonoBehaviour {
         }
         levelProgress = 0f;
         level += 1;
-        isLevelingUp = false;
+        this.isLevelingUp = false;
         extraProgress += levelUpExtraProgress;
         levelUpExtraProgress = 0f;
         if (level < GameManager.Instance.maxLevel) {

@@ -147,6 +147,17 @@ public class JobTests
         Assert.Equal(2, game.player.slotCount);
         Assert.Equal("Level  2", game.playerController.levelText.text);
         Assert.True(game.playerController.levelProgressBar.fillAmount > 0.19f);
+
+        // Once that level-up is over, kills level the player up again.
+        for (int i = 0; i < 3 && game.player.level < 3; i++)
+        {
+            game.player.transform.position = GameObject.FindGameObjectsWithTag("Axe").First(a => a.GetComponent<Axe>().isIdle).transform.position;
+            game.host.Wait(0.1f);
+            game.Target(game.player);
+            game.host.Click("shoot");
+            game.host.Wait(4f);
+        }
+        Assert.Equal(3, game.player.level);
     }
 
     [Fact]
