@@ -307,7 +307,7 @@ public class Scene
         axe.throwModeSprite = Sprite.Create(Blank(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
         axe.idleSprites = new[] { blank };
         axe.throwModeColliderOffset = Vector2.zero;
-        axe.thorModeColliderSize = new Vector2(1f, 1f);
+        axe.throwModeColliderSize = new Vector2(1f, 1f);
         axe.idleModeColliderOffset = Vector2.zero;
         axe.idleModeColliderSize = new Vector2(1.2f, 1.2f);
         return axeObject;

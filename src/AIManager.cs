@@ -21,7 +21,7 @@ public class AIManager : MonoBehaviour
     private Transform nearestNinja;
     private Transform nearestAxe;
 
-    private float nearestDistance1;
+    private float nearestAxeDistance;
 
     private void Awake()
     {
@@ -105,14 +105,14 @@ public class AIManager : MonoBehaviour
         if (GameManager.Instance.idleAxesParent.childCount > 0)
         {
             nearestAxe = GameManager.Instance.idleAxesParent.GetChild(0);
-            nearestDistance1 = Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(0).position, myNinja.transform.position);
+            nearestAxeDistance = Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(0).position, myNinja.transform.position);
 
             for (int i = 1; i < GameManager.Instance.idleAxesParent.childCount; i++)
             {
-                if (Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).transform.position, myNinja.transform.position) < nearestDistance1)
+                if (Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).transform.position, myNinja.transform.position) < nearestAxeDistance)
                 {
                     nearestAxe = GameManager.Instance.idleAxesParent.GetChild(i);
-                    nearestDistance1 = Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).position, myNinja.transform.position);
+                    nearestAxeDistance = Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).position, myNinja.transform.position);
                 }
             }
         }

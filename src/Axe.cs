@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Serialization;
 
 public class Axe : MonoBehaviour
 {
@@ -21,7 +22,7 @@ public class Axe : MonoBehaviour
     public Sprite[] idleSprites;
 
     public Vector2 throwModeColliderOffset;
-    public Vector2 thorModeColliderSize;
+    [FormerlySerializedAs("thorModeColliderSize")] public Vector2 throwModeColliderSize;
 
     public Vector2 idleModeColliderOffset;
     public Vector2 idleModeColliderSize;
@@ -144,7 +145,7 @@ public class Axe : MonoBehaviour
         }
 
         thisCollider.offset = throwModeColliderOffset;
-        thisCollider.size = thorModeColliderSize;
+        thisCollider.size = throwModeColliderSize;
 
         transform.parent = owner.axesParent;
         transform.localPosition = Vector3.zero;
@@ -190,7 +191,7 @@ public class Axe : MonoBehaviour
         }
 
         thisCollider.offset = throwModeColliderOffset;
-        thisCollider.size = thorModeColliderSize;
+        thisCollider.size = throwModeColliderSize;
 
         transform.parent = owner.axesParent;
         transform.localPosition = Vector3.zero;

@@ -130,12 +130,12 @@ public class Brain : MonoBehaviour
             if(!ownerNinja.isDashing)
                 rb2D.velocity = velocity;
 
-            checkBoundries();
+            checkBoundaries();
 
             #region Decision AI
             if (!isOnEdge && !turningBack && !isRotating && !ownerNinja.isDashing)
             {
-                // checkBoundries sets this to -5, so after leaving the edge roughly 5.2 s pass
+                // checkBoundaries sets this to -5, so after leaving the edge roughly 5.2 s pass
                 // before the next decision.
                 stateTimer += Time.deltaTime;
                 if (stateTimer > .2f)
@@ -304,7 +304,7 @@ public class Brain : MonoBehaviour
         newDirection.Normalize();     
     }
 
-    private void checkBoundries()
+    private void checkBoundaries()
     {
         // Within 8 units of a wall it snaps straight back toward the middle, skipping the easing.
         // The x walls take priority over y.

@@ -10,7 +10,7 @@ public class ColorSelectBody : MonoBehaviour
     private float rotationAmount;
 
     private bool rotating;
-    private bool isIncresing;
+    private bool isIncreasing;
 
     private Vector3 initialRotation;
 
@@ -38,11 +38,11 @@ public class ColorSelectBody : MonoBehaviour
         tempRotation = initialRotation;
         if(rotationAmount > transform.eulerAngles.z)
         {
-            isIncresing = true;
+            isIncreasing = true;
         }
         else
         {
-            isIncresing = false;
+            isIncreasing = false;
         }
     }
 
@@ -64,14 +64,14 @@ public class ColorSelectBody : MonoBehaviour
             thisAnimation.AnimationState.SetAnimation(0, "run_withAxe", true);
         }
 
-        if (isIncresing)
+        if (isIncreasing)
         {
             // Sways at 10 degrees/s. Example: 0 to 4 degrees takes 0.4 s.
             tempRotation.z += Time.deltaTime * 10;
             transform.eulerAngles = tempRotation;
             if (tempRotation.z >= rotationAmount)
             {
-                isIncresing = false;
+                isIncreasing = false;
                 rotationAmount = Random.Range(-5, 0);
             }
         }
@@ -81,7 +81,7 @@ public class ColorSelectBody : MonoBehaviour
             transform.eulerAngles = tempRotation;
             if (tempRotation.z <= rotationAmount)
             {
-                isIncresing = true;
+                isIncreasing = true;
                 rotationAmount = Random.Range(0, 5);
             }
         }

@@ -161,9 +161,9 @@ public class GameManager : MonoBehaviour
 	private int tempPlayerKill;
 	private int tempPlayerCollectPiece;
 
-	private static int startBiggerTreshold = 400;
+	private static int startBiggerThreshold = 400;
 
-	private string sString = " s";
+	private string secondsSuffix = " s";
 
 	private SkeletonGraphic tutorialShootAnim;
 	private SkeletonGraphic tutorialDashAnim;
@@ -486,7 +486,7 @@ public class GameManager : MonoBehaviour
 		return colorList[colorId];
 	}
 
-	public Color getSelectedNinjsaShadowColor(int colorId)
+	public Color getSelectedNinjaShadowColor(int colorId)
 	{
 		return ColorListShadow[colorId];
 	}
@@ -556,9 +556,9 @@ public class GameManager : MonoBehaviour
 			OnGameStart();
 		}
 	}
-	public IEnumerator getDeadSceneCourutine()
+	public IEnumerator getDeadSceneCoroutine()
 	{
-		Debug.Log("====> GameManager.getDeadSceneCourutine");
+		Debug.Log("====> GameManager.getDeadSceneCoroutine");
 
 		yield return new WaitForSeconds(0.5f);
 
@@ -725,9 +725,9 @@ public class GameManager : MonoBehaviour
 				}
 				else
 				{
-					if (playerScore >= startBiggerTreshold  && isStartBiggerReady && AdManager.Instance.CanShowRewardedAd()) 
+					if (playerScore >= startBiggerThreshold  && isStartBiggerReady && AdManager.Instance.CanShowRewardedAd()) 
 					{
-						Debug.Log("====> GameManager.getDeadSceneCourutine此处删除了this.getRevivePopup();");
+						Debug.Log("====> GameManager.getDeadSceneCoroutine此处删除了this.getRevivePopup();");
 
 						tempPlayerDieTime = (int)playerDieTime;
 						tempPlayerScore = playerScore;
@@ -885,7 +885,7 @@ public class GameManager : MonoBehaviour
 		else
 		{
 
-			if (tempPlayerScore >= startBiggerTreshold && isStartBiggerReady && AdManager.Instance.CanShowRewardedAd()) 
+			if (tempPlayerScore >= startBiggerThreshold && isStartBiggerReady && AdManager.Instance.CanShowRewardedAd()) 
 			{
 				getRevivePopup();
 			}
@@ -981,7 +981,7 @@ public class GameManager : MonoBehaviour
 
 			if (!skinsScene.activeSelf) 
 			{
-				if (tempPlayerScore >= startBiggerTreshold && isStartBiggerReady && AdManager.Instance.CanShowRewardedAd()) 
+				if (tempPlayerScore >= startBiggerThreshold && isStartBiggerReady && AdManager.Instance.CanShowRewardedAd()) 
 				{
 					getRevivePopup();
 				}
@@ -1452,7 +1452,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		playerScoreText.text = "" + playerScore;
-		playerSurviveTimeText.text = (int)playerDieTime + sString;	
+		playerSurviveTimeText.text = (int)playerDieTime + secondsSuffix;	
 		playerKillText.text = "" + playerKillCount;
 
 		leaderBoardPlayerNameText.text = "" + playerRank+". "+player.name;

@@ -248,7 +248,7 @@ public class Ninja : MonoBehaviour {
                 //Make player stand out from the ordinary
                 if (PlayerPrefs.GetInt("EquippedSkinId", 0) == 0){
                     ninjaColor = GameManager.Instance.getSelectedNinjaColor(PlayerPrefs.GetInt("PlayerColorId"));
-                    ninjaShadowColor = GameManager.Instance.getSelectedNinjsaShadowColor(PlayerPrefs.GetInt("PlayerColorId"));
+                    ninjaShadowColor = GameManager.Instance.getSelectedNinjaShadowColor(PlayerPrefs.GetInt("PlayerColorId"));
                     dashBarGlowColor = ninjaColor;
                     dashBarGlowColor.a = pController.dashBarGlowAlpha;
                     bodyAnimation.Skeleton.SetSkin("0");
@@ -349,7 +349,7 @@ public class Ninja : MonoBehaviour {
                 }
             }
 
-            StartCoroutine(courutineStarter(UnityEngine.Random.Range(0f, 2f)));
+            StartCoroutine(coroutineStarter(UnityEngine.Random.Range(0f, 2f)));
             removeNonAttachedAxes();
         }
         isFirstEnablePassed = true;
@@ -480,7 +480,7 @@ public class Ninja : MonoBehaviour {
     }
 
     //Starts the routines related to positions and people, which run every 100ms. Better than Update() in terms of runtime performance
-    IEnumerator courutineStarter(float time){
+    IEnumerator coroutineStarter(float time){
         yield return new WaitForSeconds(time);
         StartCoroutine(updatePositionRoutine());
         yield return new WaitForSeconds(0.1f);
@@ -554,9 +554,9 @@ public class Ninja : MonoBehaviour {
     /*
     Called from game manager when instantiating to set a random name to the ninja
     */
-    public void SetName(string jellyname) {
-        this.name = jellyname;
-        playerName.text = jellyname;
+    public void SetName(string ninjaName) {
+        this.name = ninjaName;
+        playerName.text = ninjaName;
     }
 
 
@@ -997,10 +997,10 @@ public class Ninja : MonoBehaviour {
         //Turn off the glow
         isGlowing = false;
         glowSprite.gameObject.SetActive(false);
-        StartCoroutine(dieEffectCourutine(killerName));
+        StartCoroutine(dieEffectCoroutine(killerName));
         fadePlayerName(true, 1f);
     }
-    IEnumerator dieEffectCourutine(string killer) {
+    IEnumerator dieEffectCoroutine(string killer) {
         if (pController != null) {
             if (killer.Length > 14) {
                 pController.deadText.text = "被" + killer.Substring(0, 14) + "击败";
@@ -1019,7 +1019,7 @@ public class Ninja : MonoBehaviour {
         yield return new WaitForSeconds(0.3f);
         if (pController != null) { 
             pController.previousLevel = level;
-            StartCoroutine(GameManager.Instance.getDeadSceneCourutine());
+            StartCoroutine(GameManager.Instance.getDeadSceneCoroutine());
         }
         else {
             PoolManager.Instance.Despawn(gameObject);
@@ -1028,13 +1028,13 @@ public class Ninja : MonoBehaviour {
 
     private void fadePlayerName(bool fadeOut, float time) {
         if (fadeOut) {
-            StartCoroutine(fadeOutCourutine(time));
+            StartCoroutine(fadeOutCoroutine(time));
         }
         else {
             playerName.color = nameColor;
         }
     }
-    IEnumerator fadeOutCourutine(float time) {
+    IEnumerator fadeOutCoroutine(float time) {
         tempNameColor = Color.white;
         while (time > 0f) {
             time -= Time.deltaTime;

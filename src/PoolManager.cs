@@ -59,11 +59,11 @@ public class PoolManager : MonoBehaviour
         return nextObject;
     }
 
-    public void returnObjectToPool(string poolName, GameObject returninObject)
+    public void returnObjectToPool(string poolName, GameObject returningObject)
     {
         ObjectPool pool = GetObjectPool(poolName);
-        pool.returnToPool(returninObject);
-        Despawn(returninObject);
+        pool.returnToPool(returningObject);
+        Despawn(returningObject);
     }
 
     public GameObject Spawn(string poolName, Vector3 position, Quaternion rotation)

@@ -1,5 +1,6 @@
 // Stand-in for Unity's object model (UnityEngine: Object, GameObject, Component, Behaviour, MonoBehaviour,
-// Transform, RectTransform, SerializeField, Time) and for the engine's frame (Engine.Step).
+// Transform, RectTransform, SerializeField, Time; UnityEngine.Serialization: FormerlySerializedAs) and for
+// the engine's frame (Engine.Step).
 // Written from the way src/ and the example host use them; not Unity's code.
 using System;
 using System.Collections;
@@ -483,5 +484,15 @@ namespace UnityEngine
                 return;
             }
         }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    // Names the field's old name, under which scenes and prefabs still hold its value.
+    [AttributeUsage(AttributeTargets.Field)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
