@@ -109,7 +109,7 @@ public class AIManager : MonoBehaviour
 
             for (int i = 1; i < GameManager.Instance.idleAxesParent.childCount; i++)
             {
-                if (Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).transform.position, myNinja.transform.position) < nearestAxeDistance)
+                if (Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).position, myNinja.transform.position) < nearestAxeDistance)
                 {
                     nearestAxe = GameManager.Instance.idleAxesParent.GetChild(i);
                     nearestAxeDistance = Vector2.Distance(GameManager.Instance.idleAxesParent.GetChild(i).position, myNinja.transform.position);

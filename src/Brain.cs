@@ -107,8 +107,8 @@ public class Brain : MonoBehaviour
             // Turns direction into a 0–360 angle counterclockwise from +x, then adds 180 to face
             // the opposite way. Example: (0,-1) gives 90, then cross.z<0 gives 270, +180 gives
             // 450, which becomes 90.
-            cross = Vector3.Cross(new Vector2(1, 0), direction);
-            angle = Vector2.Angle(new Vector2(1, 0), direction);
+            cross = Vector3.Cross(right, direction);
+            angle = Vector2.Angle(right, direction);
 
             if (cross.z < 0)
             {

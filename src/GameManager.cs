@@ -852,7 +852,7 @@ public class GameManager : MonoBehaviour
 
 	void getScreenshotScreen()
 	{
-		tempScale.y = (float)Screen.height/(float)Screen.width;
+		tempScale.y = (float)Screen.height/Screen.width;
 		screenshotImage.transform.localScale = tempScale;
 
 		inGameScene.SetActive(false);
@@ -1343,7 +1343,7 @@ public class GameManager : MonoBehaviour
 			scores.Add(ninjas[i].GetComponent<Ninja>().score);
 			names.Add(ninjas[i].name);
 		}
-			scores.Add(player.GetComponent<Ninja>().score);
+			scores.Add(player.score);
 			names.Add(player.name);
 
 
@@ -1366,7 +1366,7 @@ public class GameManager : MonoBehaviour
 			scores[i] = scores[maxIndex];
 			scores[maxIndex] = tempScore;
 
-			tempName =names[i].ToString();
+			tempName =names[i];
 			names[i] = names[maxIndex];
 			names[maxIndex] = tempName;
 

@@ -1125,7 +1125,6 @@ public class Ninja : MonoBehaviour {
     public void divideIntoPieces(Vector3 divideDirection){
         numberOfPieces = level + 2; // Calculation for number of pieces
 
-        pieceList = null; // Void the array
         pieceList = new GameObject[numberOfPieces]; // Refresh the array size as its new
         baseDegree = 100 / (numberOfPieces + 1); // Calculate the base degree
         for(int i = 0; i < numberOfPieces; i ++){ // Spawn cube pieces with the same amount as notc
@@ -1134,7 +1133,7 @@ public class Ninja : MonoBehaviour {
                 break;
             }
             degree = baseDegree * i; // Calculate degree of the piece
-            pieceList[i].transform.GetComponent<SpriteRenderer>().color = ninjaColor; // Then get component and paint it according to the ninjas color
+            pieceList[i].GetComponent<SpriteRenderer>().color = ninjaColor; // Then get component and paint it according to the ninjas color
             dragPositionVector = divideDirection; // Calculate the drag position from the divide direction
             dragPositionVector =  Quaternion.Euler(0, 0, degree * Mathf.Pow(-1, i)) *dragPositionVector; // Deviate it with the calculated degree(according to even and odds pcs, like hundres and minus hundreds)
             pieceList[i].GetComponent<Rigidbody2D>().AddForce(dragPositionVector * 400f * UnityEngine.Random.Range(1.5f, 2f)); // Then apply the force as moveing to them but in the deviaited way

@@ -169,7 +169,7 @@ public class PoolManager : MonoBehaviour
 
             for (int i = 0; i < maximumInstances; i++)
             {
-                clone = GameObject.Instantiate(prefab) as GameObject;
+                clone = GameObject.Instantiate(prefab);
                 clone.SetActive(false);
                 clone.transform.parent = poolHolder.transform;
                 objectList.Add(clone);

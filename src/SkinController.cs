@@ -68,7 +68,7 @@ public class SkinController : MonoBehaviour {
 
         // The saved key is "SkinStatus" plus the object name, so renaming a skin object loses its
         // unlock. A missing key reads as 0 and means locked.
-        if (UnityEngine.PlayerPrefs.GetInt("SkinStatus" + transform.name, 0) == 0)
+        if (PlayerPrefs.GetInt("SkinStatus" + transform.name, 0) == 0)
         {
             isLocked = true;
         }
@@ -127,7 +127,7 @@ public class SkinController : MonoBehaviour {
                 }
                 else if (totalCollectPieceCount != 0)
                 {
-                    progressText.text = PlayerPrefs.GetInt("CollectPieceCount").ToString() + " / " + totalCollectPieceCount;
+                    progressText.text = PlayerPrefs.GetInt("CollectPieceCount") + " / " + totalCollectPieceCount;
                 }
                 progressObject.SetActive(true);
             }
@@ -203,7 +203,7 @@ public class SkinController : MonoBehaviour {
                 }
                 else if (totalCollectPieceCount != 0)
                 {
-                    progressText.text = PlayerPrefs.GetInt("CollectPieceCount").ToString() + " / " + totalCollectPieceCount;
+                    progressText.text = PlayerPrefs.GetInt("CollectPieceCount") + " / " + totalCollectPieceCount;
                 }
                 progressObject.SetActive(true);
             }
