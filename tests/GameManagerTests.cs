@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GameManagerMendTests
+public class GameManagerTests
 {
     // From a third start: a game of more than 200 points and 20 s (spent out of the fighters' reach), then death.
     static Game LongGameOnTheThirdStart()
